@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Ammo : Item
+{
+	[Header("Properties")]
+	public AmmoType type;
+}

@@ -1,0 +1,79 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+[System.Serializable]
+public struct RankInfo
+{
+    public Sprite icon;
+    public string name;
+    public int minPoints;
+    public int maxPoints;
+
+    public bool Contains(int points)
+    {
+        return points >= minPoints && points <= maxPoints;
+    }
+}
+
+public class PnlRank : UIMonoBehaviour
+{
+    public static PnlRank active;
+    public Image rankIcon;
+    public Text rankStatus;
+    public Text rankName;
+    public BarController rankBar;
+    public RankInfo[] ranks;
+
+    void Awake()
+    {
+        Initialize();
+        active = this;
+    }
+
+    public void UpdateUI()
+    {
+        UpdateTitle();
+
+        var gs = UserStats.active.GetGame(MenuStats.active.gameMode);
+        if (gs == null)
+        {
+            gs = new GameStatsData(MenuStats.active.gameMode);
+        }
+
+        if (10 > gs.matches.Length)
+        {
+            RankInfo ri1 = GetRankInfo(0);
+            rankIcon.sprite = ri1.icon;
+            rankName.text = ri1.name.ToUpper();
+            rankStatus.text = gs.matches.Length + " / " + 10;
+            rankBar.percent = 100f * gs.matches.Length / 10f;
+        }
+        else
+        {
+            int points = gs.GetRankedAvgPoints();
+            RankInfo ri2 = GetRankInfo(points);
+            rankIcon.sprite = ri2.icon;
+            rankName.text = ri2.name.ToUpper();
+            rankStatus.text = Utils.IntToMoney(points) + " / " + Utils.IntToMoney(ri2.maxPoints);
+            rankBar.percent = (100f * points) / ri2.maxPoints;
+        }
+    }
+
+    void UpdateTitle()
+    {
+        transform.Find("title").Find("text").GetComponent<Text>().text = MenuStats.active.gameMode + " Rank";
+    }
+
+    public RankInfo GetRankInfo(int points)
+    {
+        foreach (var r in ranks)
+        {
+            if (r.Contains(points))
+            {
+                return r;
+            }
+        }
+
+        return ranks[ranks.Length - 1];
+    }
+}

@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class PnlStats : UIMonoBehaviour
+{
+    public static PnlStats active;
+    public GridControl grid;
+
+    void Awake()
+    {
+        Initialize();
+        active = this;
+    }
+
+    public void UpdateUI()
+    {
+        UpdateTitle();
+
+        var gs = UserStats.active.GetGame(MenuStats.active.gameMode);
+        if (gs == null)
+        {
+            gs = new GameStatsData(MenuStats.active.gameMode);
+        }
+
+        var rankStatsRow = new Dictionary<string, object>();
+        rankStatsRow["title"] = "Ranked";
+        rankStatsRow["matches"] = gs.matches.Length;
+        rankStatsRow["wins"] = gs.GetRankedWinCount();
+        rankStatsRow["kills"] = gs.GetRankedKillCount();
+        rankStatsRow["winRate"] = gs.GetRankedWinRate().ToString("f2");
+        rankStatsRow["killRatio"] = gs.GetRankedKillRatio().ToString("f2");
+
+        var assignStatsRow = new Dictionary<string, object>();
+        assignStatsRow["title"] = "Season";
+        assignStatsRow["matches"] = gs.matchCount;
+        assignStatsRow["wins"] = gs.winCount;
+        assignStatsRow["kills"] = gs.killCount;
+        assignStatsRow["winRate"] = gs.GetTotalWinRate().ToString("f2");
+        assignStatsRow["killRatio"] = gs.GetTotalKillRatio().ToString("f2");
+
+        grid.ClearRows();
+        grid.AddRow(rankStatsRow);
+        grid.AddRow(assignStatsRow);
+    }
+
+    void UpdateTitle()
+    {
+        transform.Find("title").Find("text").GetComponent<Text>().text = MenuStats.active.gameMode + " Statistics";
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UIHealth : BarController {
+
+    public static UIHealth active;
+
+    public override void OnAwake() {
+
+        active = this;
+
+    }
+
+}
