@@ -372,6 +372,7 @@ public class Heli : BaseHeli
 		if (scrObj != null)
 		{
 			scrObj.UpdateUI(isAlive, healthPercent);
+			scrObj.UpdatePosition();
 		}
 		if (App.isConsolePlatform && !MenuGame.active.visibility && !MenuEndGame.active.visibility && Input.GetKeyUp(KeyCode.L))
 		{

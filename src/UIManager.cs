@@ -95,7 +95,7 @@ public class UIManager : MonoBehaviour
             _active.StartCoroutine(_active.DoTurn(obj, speed, direction, duration, callback));
         }
     }
-    public static void Scale(Graphic obj, float speed, float targetScale, System.Action callback)
+    public static void Scale(Graphic obj, float speed, float targetScale, System.Action callback = null)
     {
         if (speed > 0 && targetScale != GetScale(obj))
         {
@@ -107,7 +107,7 @@ public class UIManager : MonoBehaviour
         SetScale(obj, startScale);
         Scale(obj, speed, targetScale, callback);
     }
-    public static void Fade(Graphic obj, float speed, float targetOpacity, System.Action callback)
+    public static void Fade(Graphic obj, float speed, float targetOpacity, System.Action callback = null)
     {
         if (speed > 0 && targetOpacity != GetOpacity(obj))
         {

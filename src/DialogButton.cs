@@ -1,0 +1,6 @@
+public enum DialogButton
+{
+    Ok,
+    OkCancel,
+    YesNo
+}

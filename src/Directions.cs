@@ -1,0 +1,9 @@
+public enum Directions
+{
+    Left,
+    Right,
+    Up,
+    Down,
+    Forward,
+    Back
+}

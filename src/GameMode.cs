@@ -1,0 +1,8 @@
+public enum GameMode
+{
+    Solo,
+    Team,
+    Training,
+    Deathmatch = Solo,
+    SingleCompetitive = Solo
+}

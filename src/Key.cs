@@ -1,0 +1,20 @@
+public enum Key
+{
+    None,
+    Horizontal,
+    Vertical,
+    Speed,
+    Up,
+    Down,
+    AutoMoving,
+    FreeViewing,
+    Fire1,
+    Fire2,
+    FiringMode,
+    Reload,
+    Repair,
+    Weapon1,
+    Weapon2,
+    Zoom,
+    Map
+}

@@ -1,0 +1,7 @@
+public enum KeyStatus
+{
+    None,
+    Down,
+    Press,
+    Up
+}

@@ -1,0 +1,7 @@
+public enum LoadingAction
+{
+    Timer,
+    ReloadGun,
+    ReloadRocket,
+    Repair
+}

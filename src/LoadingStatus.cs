@@ -1,0 +1,5 @@
+public enum LoadingStatus
+{
+    Done,
+    Cancel
+}

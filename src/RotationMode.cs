@@ -1,0 +1,6 @@
+public enum RotationMode
+{
+    Normal,
+    Zoom,
+    Free
+}

@@ -1,0 +1,6 @@
+public enum SalesStatus
+{
+    Salable,
+    Purchased,
+    Locked
+}
