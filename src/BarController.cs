@@ -71,7 +71,7 @@ public class BarController : UIMonoBehaviour
         _percent = Mathf.Clamp(value, 0f, 100f);
         if (fill != null)
         {
-            fill.rectTransform.localScale = new Vector3(_percent / 100f, 1f, 1f);
+            fill.transform.localScale = new Vector3(_percent / 100f, 1f, 1f);
         }
     }
 }

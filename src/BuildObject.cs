@@ -20,11 +20,6 @@ public class BuildObject : MonoBehaviour
 
     void Awake()
     {
-        if (Game.gameMode != GameMode.Team)
-        {
-            gameObject.SetActive(false);
-            return;
-        }
         objects.Add(this);
     }
 

@@ -21,8 +21,8 @@ public class DialogBoxPanel : UIMonoBehaviour
     {
         _onClose = onClose;
         message.text = msg;
-        buttonOk.GetComponentInChildren<Text>().text = button1;
-        buttonCancel.GetComponentInChildren<Text>().text = button2;
+        buttonOk.transform.Find("text").GetComponent<Text>().text = button1;
+        buttonCancel.transform.Find("text").GetComponent<Text>().text = button2;
         buttonCancel.SetActive(!string.IsNullOrEmpty(button2));
         visibility = true;
     }

@@ -11,7 +11,7 @@ public class LoadingController : UIMonoBehaviour
     LoadingAction _action;
     bool _active;
     float _duration;
-    float _elapsed;
+    float _endTime;
 
     #region Events
 
@@ -33,12 +33,11 @@ public class LoadingController : UIMonoBehaviour
             return;
         }
 
-        _elapsed += Time.deltaTime;
         if (bar != null)
         {
-            bar.percent = _duration > 0f ? 100f * _elapsed / _duration : 100f;
+            bar.percent = _duration > 0f ? 100f * (1f - (_endTime - Time.time) / _duration) : 100f;
         }
-        if (_elapsed >= _duration)
+        if (Time.time >= _endTime)
         {
             EndLoading(LoadingStatus.Done);
         }
@@ -66,7 +65,7 @@ public class LoadingController : UIMonoBehaviour
         CancelLoading();
 
         _duration = duration;
-        _elapsed = 0f;
+        _endTime = Time.time + duration;
         _action = action;
         _callback = callback;
         _active = true;

@@ -202,7 +202,7 @@ public class NetworkGame : MonoBehaviour, IConnectionCallbacks, IInRoomCallbacks
     }
 
     public int CalcRankPoints(PlayerStats stats) {
-        return stats.rank > 0 ? Mathf.RoundToInt((float)maxRankPoints / stats.rank) : 0;
+        return Mathf.RoundToInt((float)maxRankPoints / stats.rank);
     }
 
     public int CalcCoin(PlayerStats stats) {

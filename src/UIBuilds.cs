@@ -22,8 +22,8 @@ public class UIBuilds : UIMonoBehaviour
     {
         Initialize();
         active = this;
-        visibility = false;
         bar = GetComponentInChildren<BarController>();
+        visibility = false;
 
         _tempSlot1 = transform.Find("tempSlot1").GetComponent<Image>();
         _tempSlot2 = transform.Find("tempSlot2").GetComponent<Image>();
