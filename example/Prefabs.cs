@@ -165,7 +165,8 @@ public static class Prefabs
         GameObject go = Make.Go(name);
         go.Add<MeshRenderer>();
         go.Add<PhotonView>();
-        init?.Invoke(go.Add<T>(i => { i.itemIcon = Make.Art("icon_" + name); i.fullMessage = fullMessage; }));
+        T item = go.Add<T>(i => { i.itemIcon = Make.Art("icon_" + name); i.fullMessage = fullMessage; });
+        init?.Invoke(item);
         Resources.Add("Items/" + name, go);
     }
 
