@@ -70,12 +70,6 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) => values[name] = value ? 1f : 0f;
 
-        public bool GetBool(string name) => GetFloat(name) != 0f;
-
-        public void SetTrigger(string name) => values[name] = 1f;
-
-        public void SetFloat(string name, float value) => values[name] = value;
-
         public void SetFloat(string name, float value, float dampTime, float deltaTime)
         {
             float v = GetFloat(name);
@@ -116,13 +110,6 @@ namespace UnityEngine
         public Texture2D(string name = null) : base(name) { }
     }
 
-    public class Material : Object
-    {
-        public Material(string name = null)
-        {
-            this.name = name;
-        }
-    }
 
     public static class Gizmos
     {

@@ -91,7 +91,6 @@ namespace UnityEngine
     public static class Cursor
     {
         public static CursorLockMode lockState;
-        public static bool visible = true;
     }
 
     public static class Application
@@ -184,36 +183,14 @@ namespace UnityEngine
                     }
         }
 
-        static FieldInfo Field(Type type, string name)
-        {
-            for (var t = type; t != null; t = t.BaseType)
-            {
-                var f = t.GetField(name, Hidden | BindingFlags.Public);
-                if (f != null && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
-                    return f;
-            }
-            return null;
-        }
-
         public static string ToJson(object obj, bool prettyPrint = false) => obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? pretty : plain);
 
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, plain);
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            foreach (var p in JsonDocument.Parse(json).RootElement.EnumerateObject())
-            {
-                var f = Field(objectToOverwrite.GetType(), p.Name);
-                f?.SetValue(objectToOverwrite, p.Value.Deserialize(f.FieldType, plain));
-            }
-        }
     }
 
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
 
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
     }
