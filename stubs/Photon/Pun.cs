@@ -112,7 +112,7 @@ namespace Photon.Pun
             return true;
         }
 
-        public static bool CreateRoom(string roomName, RoomOptions roomOptions = null, TypedLobby typedLobby = null)
+        public static bool CreateRoom(string roomName, RoomOptions roomOptions = null)
         {
             if (!CanMatch())
             {
@@ -123,11 +123,6 @@ namespace Photon.Pun
             Call<IMatchmakingCallbacks>(c => c.OnCreatedRoom());
             Call<IMatchmakingCallbacks>(c => c.OnJoinedRoom());
             return true;
-        }
-
-        public static bool JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby = null)
-        {
-            return CreateRoom(roomName, roomOptions, typedLobby);
         }
 
         public static bool LeaveRoom(bool becomeInactive = true)

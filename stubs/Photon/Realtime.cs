@@ -52,10 +52,6 @@ namespace Photon.Realtime
         public bool IsVisible = true;
     }
 
-    public class TypedLobby
-    {
-    }
-
     public enum DisconnectCause
     {
         DisconnectByClientLogic
