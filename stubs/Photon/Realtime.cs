@@ -41,8 +41,6 @@ namespace Photon.Realtime
         public bool IsVisible { get; set; }
 
         internal List<Player> Players { get; } = new List<Player>();
-
-        public byte PlayerCount => (byte)Players.Count;
     }
 
     public class RoomOptions

@@ -28,8 +28,6 @@ namespace UnityEngine
         static Dictionary<string, float> axes = new Dictionary<string, float>();
         static Touch[] current = new Touch[0];
 
-        public static Vector3 mousePosition { get; set; }
-
         public static int touchCount => current.Length;
 
         public static Touch[] touches => (Touch[])current.Clone();
@@ -77,7 +75,6 @@ namespace UnityEngine
             buttons.Clear();
             axes.Clear();
             current = new Touch[0];
-            mousePosition = Vector3.zero;
         }
     }
 
