@@ -275,7 +275,7 @@ public static class Commands
 
     static bool Is(Type type, string name) => type != null && (type.Name == name || Is(type.BaseType, name));
 
-    static Type FindType(string name) => AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.Name == name);
+    static Type FindType(string name) => AppDomain.CurrentDomain.GetAssemblies().OrderBy(a => a != typeof(Game).Assembly).SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.Name == name);
 
     static object Member(object target, ref Type type, string name)
     {

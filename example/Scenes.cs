@@ -184,7 +184,7 @@ public static class Scenes
 
     static void Match()
     {
-        Go("Game").Add<Game>(g => g.respawnActive = true);
+        Go("Game").Add<Game>(g => g.respawnActive = Game.gameMode != GameMode.Solo);
         Go("NetworkGame").Add<NetworkGame>(n =>
         {
             n.minPlayerCount = 2; n.remainingTime = 10; n.roomCloseTime = 3; n.maxItemCount = 40; n.zone = Prefabs.zone;
@@ -199,6 +199,7 @@ public static class Scenes
         Helper<SpawnPoint>("spawn1", 0f, 0f, 0f).id = 1;
         Helper<SpawnPoint>("spawn2", 0f, 40f, 180f).id = 2;
         Helper<SpawnPoint>("spawn3", 60f, 0f, 0f).id = 3;
+        Helper<SpawnPoint>("spawn4", 60f, 40f, 180f).id = 4;
         Helper<HelperObject>("flag", 10f, 10f, 0f);
         string[] items = { "machinegun", "ammo_mm30", "rocketlauncher", "ammo_m260", "armor", "medic", "crate", "ammo_mm30", "ammo_mm30", "ammo_mm30", "medic", "medic", "medic" };
         for (int i = 0; i < items.Length; i++)

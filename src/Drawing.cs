@@ -16,5 +16,18 @@ public static class Drawing
             a = _matrix.TransformPoint(a);
             b = _matrix.TransformPoint(b);
         }
+
+        a.y = Screen.height - a.y;
+        b.y = Screen.height - b.y;
+
+        var line = b - a;
+        var angle = Mathf.Atan2(line.y, line.x) * Mathf.Rad2Deg;
+        var savedColor = GUI.color;
+
+        GUI.color = color;
+        GUIUtility.RotateAroundPivot(angle, a);
+        GUI.DrawTexture(new Rect(a.x, a.y - width * 0.5f, line.magnitude, width), Texture2D.whiteTexture);
+        GUIUtility.RotateAroundPivot(-angle, a);
+        GUI.color = savedColor;
     }
 }

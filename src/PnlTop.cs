@@ -25,6 +25,11 @@ public class PnlTop : UIMonoBehaviour
         Character.Initialize();
     }
 
+    void Start()
+    {
+        Click_Play();
+    }
+
     bool ShowMenu(MenuHandler menu)
     {
         if (menu == _activeMenu)

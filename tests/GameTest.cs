@@ -129,7 +129,7 @@ public abstract class GameTest : IDisposable
         return Array.Find(PnlHelies.active.content.GetComponentsInChildren<SlotHeli>(), s => s.heli.id == id);
     }
 
-    protected void Match(GameMode mode, bool ready = true)
+    protected void Match(GameMode mode, bool ready = true, params string[] players)
     {
         Lobby();
         if (mode == GameMode.Training)
@@ -142,6 +142,10 @@ public abstract class GameTest : IDisposable
             Do("call MenuPlay Click_Start");
         }
         Until(() => Local != null, 1f);
+        foreach (string name in players)
+        {
+            Join(name);
+        }
         if (ready)
         {
             if (mode != GameMode.Training)

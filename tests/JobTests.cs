@@ -319,8 +319,8 @@ public class JobTests : GameTest
     [Fact]
     public void Job13_HitsKillsAndRespawn()
     {
-        Match(GameMode.Team);
-        Heli rival = Join("Rival");
+        Match(GameMode.Team, true, "Rival", "Mate");
+        Heli rival = Get<Heli>("Rival");
         Press("Weapon1");
         Press("Fire1", 0.25f);
         int hits = Local.stats.hits;
@@ -331,7 +331,7 @@ public class JobTests : GameTest
         Press("Fire1", 0.15f);
         Assert.True(rival.isDead);
         Assert.Equal(("Rival destroyed", 1), (Message(), Local.stats.kills));
-        Heli mate = Join("Mate");
+        Heli mate = Get<Heli>("Mate");
         mate.photonView.RPC("CmdApplyDamage", RpcTarget.All, rival.viewId, 500f, DamageType.Rocket, Vector3.zero, Vector3.zero);
         Assert.Equal("Rival|Mate", Texts(UIKillBoard.active.controls[0].transform));
         Local.photonView.RPC("CmdApplyDamage", RpcTarget.All, mate.viewId, 500f, DamageType.BulletByNet, Vector3.zero, Vector3.zero);
@@ -405,9 +405,9 @@ public class JobTests : GameTest
     [Fact]
     public void Job16_MapsMarkersAndTeammates()
     {
-        Match(GameMode.Team);
-        Heli rival = Join("Rival");
-        Heli mate = Join("Mate");
+        Match(GameMode.Team, true, "Rival", "Mate");
+        Heli rival = Get<Heli>("Rival");
+        Heli mate = Get<Heli>("Mate");
         Wait(0.1f);
         foreach (UIMapController map in new UIMapController[] { UIMapBig.active, UIMapMini.active })
         {
@@ -473,7 +473,7 @@ public class JobTests : GameTest
     {
         Match(GameMode.Training, false);
         Wait(0.1f);
-        Assert.Equal(new[] { 1, 2, 3 }, SpawnPoint.points.ConvertAll(p => p.id));
+        Assert.Equal(new[] { 1, 2, 3, 4 }, SpawnPoint.points.ConvertAll(p => p.id));
         Assert.All(SpawnPoint.points, p => Assert.Equal((0f, null), (p.transform.position.y, p.GetComponent<Renderer>())));
         Assert.Equal(SpawnPoint.Find(2), SpawnPoint.ScanAndFind(1f));
         Assert.Null(Root("flag"));

@@ -162,13 +162,12 @@ public class RuleTests : GameTest
         Assert.Contains("1.|Pilot*|0|0|0", Texts(Go("MenuEndGame/menu2/grid").transform));
     }
 
-    [Fact]
-    public void NetworkGame_SoloDoesNotEndWhileTwoAreAliveOrOneIsAlone()
+    [Theory]
+    [InlineData(new object[] { new string[0] })]
+    [InlineData(new object[] { new[] { "Rival" } })]
+    public void NetworkGame_SoloDoesNotEndWhileTwoAreAliveOrOneIsAlone(string[] players)
     {
-        Match(GameMode.Solo);
-        Wait(2f);
-        Assert.False(NetworkGame.active.isGameCompleted);
-        Join("Rival");
+        Match(GameMode.Solo, true, players);
         Wait(2f);
         Assert.False(NetworkGame.active.isGameCompleted);
     }
@@ -176,7 +175,7 @@ public class RuleTests : GameTest
     [Theory]
     [InlineData(new int[0], 1)]
     [InlineData(new[] { 1, 2 }, 3)]
-    [InlineData(new[] { 1, 2, 3 }, 1)]
+    [InlineData(new[] { 1, 2, 3, 4 }, 1)]
     public void SpawnPoint_ScanAndFindTakenAndFree(int[] taken, int expected)
     {
         Match(GameMode.Training, false);

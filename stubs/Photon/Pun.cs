@@ -142,6 +142,10 @@ namespace Photon.Pun
             {
                 throw new InvalidOperationException("AddPlayer needs a room: call CreateRoom or JoinOrCreateRoom first");
             }
+            if (!CurrentRoom.IsOpen || CurrentRoom.MaxPlayers > 0 && CurrentRoom.Players.Count >= CurrentRoom.MaxPlayers)
+            {
+                throw new InvalidOperationException("the room is " + (CurrentRoom.IsOpen ? "full" : "closed"));
+            }
             var player = new Player(userId, nickName, false);
             CurrentRoom.Players.Add(player);
             Call<IInRoomCallbacks>(c => c.OnPlayerEnteredRoom(player));

@@ -108,6 +108,8 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         public Texture2D(string name = null) : base(name) { }
+
+        public static Texture2D whiteTexture { get; } = new Texture2D("white");
     }
 
 
@@ -123,6 +125,15 @@ namespace UnityEngine
     public static class GUIUtility
     {
         public static Vector2 ScreenToGUIPoint(Vector2 screenPoint) => screenPoint;
+
+        public static void RotateAroundPivot(float angle, Vector2 pivotPoint) { }
+    }
+
+    public static class GUI
+    {
+        public static Color color { get; set; } = Color.white;
+
+        public static void DrawTexture(Rect position, Texture image) { }
     }
 
     public static class RectTransformUtility
