@@ -772,6 +772,10 @@ public class Heli : BaseHeli
 	private void CmdWriteKill(int killOwnerId, DamageType damageType)
 	{
 		Heli heli = Character.FindByViewId(killOwnerId) as Heli;
+		if (heli == null)
+		{
+			return;
+		}
 		if (killOwnerId == Heli.active.viewId && viewId == Heli.active.viewId)
 		{
 			UIMessage.active.Show("You destroyed yourself", Color.black);

@@ -64,7 +64,8 @@ public class MenuRepair : UIMonoBehaviour
 
     void AdsComplated(ShowResult result)
     {
-        StartRepair(2, repairTimeByVideo);
+        if (result == ShowResult.Finished)
+            StartRepair(2, repairTimeByVideo);
     }
 
     void StartRepair(int sender, float duration)

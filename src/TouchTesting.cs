@@ -17,13 +17,14 @@ public class TouchTesting : MonoBehaviour
             return;
         }
 
+        text.text = string.Empty;
         foreach (Touch touch in Input.touches)
         {
-            text.text =
+            text.text +=
                 "Id : " + touch.fingerId + '\n' +
                 "Status : " + touch.phase + '\n' +
                 "Delta : " + touch.deltaPosition + '\n' +
-                "Position : " + touch.position;
+                "Position : " + touch.position + '\n';
         }
     }
 }

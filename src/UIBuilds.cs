@@ -38,7 +38,8 @@ public class UIBuilds : UIMonoBehaviour
             UpdateBuildSlots(NetworkGame.active.rivalTeam, _slots2);
 
             int maxBuilds = NetworkGame.active.myTeam.GetAliveBuildCount() + NetworkGame.active.rivalTeam.GetAliveBuildCount();
-            bar.ApplyNewPercent(100f * NetworkGame.active.myTeam.GetAliveBuildCount() / maxBuilds);
+            if (maxBuilds > 0)
+                bar.ApplyNewPercent(100f * NetworkGame.active.myTeam.GetAliveBuildCount() / maxBuilds);
         }
     }
     #endregion

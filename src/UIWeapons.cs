@@ -41,11 +41,11 @@ public class UIWeapons : UIMonoBehaviour
     
     void Update()
     {
-        if (InputManager.GetKeyDown(Key.Weapon1) && player.isAlive)
+        if (InputManager.GetKeyDown(Key.Weapon1) && player != null && player.isAlive)
         {
             SelectWeapon(slot1);
         }
-        else if (InputManager.GetKeyDown(Key.Weapon2) && player.isAlive)
+        else if (InputManager.GetKeyDown(Key.Weapon2) && player != null && player.isAlive)
         {
             SelectWeapon(slot2);
         }

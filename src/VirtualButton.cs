@@ -51,7 +51,7 @@ public class VirtualButton : UIMonoBehaviour, IPointerDownHandler, IPointerUpHan
             text = transform.Find("text").GetComponent<Text>();
     }
 
-    void OnGUI()
+    void LateUpdate()
     {
         if (App.isMobilePlatform)
         {
@@ -101,7 +101,10 @@ public class VirtualButton : UIMonoBehaviour, IPointerDownHandler, IPointerUpHan
         if (App.isMobilePlatform)
         {
             if (mustExit)
+            {
+                data.ResetAxis();
                 data.SetStatus(KeyStatus.None);
+            }
         }
     }
 

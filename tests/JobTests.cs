@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Photon.Pun;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -120,6 +121,10 @@ public class JobTests : GameTest
         Do("call MenuPlay Click_Repair");
         Assert.True(MenuRepair.active.visibility);
         Assert.Equal(HC(Prefab("scout").repairCost), Text("MenuRepair/btn_spendCoin/text"));
+        Advertisement.result = ShowResult.Skipped;
+        Do("call MenuRepair Click_WatchVideo");
+        Advertisement.result = ShowResult.Finished;
+        Assert.True(MenuRepair.active.visibility && !UIRepair.active.visibility);
         Do("call MenuRepair Click_WatchVideo");
         Assert.Equal("Repairing", UIRepair.active.text.text);
         Wait(4.5f);

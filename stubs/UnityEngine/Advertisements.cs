@@ -1,4 +1,4 @@
-// Stands in for Unity Ads: every ad finishes at once.
+// Stands in for Unity Ads: every ad ends at once, finished unless a test sets another result.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -12,6 +12,8 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        public static void Show(string placementId, ShowOptions options) => options?.resultCallback?.Invoke(ShowResult.Finished);
+        public static ShowResult result = ShowResult.Finished;
+
+        public static void Show(string placementId, ShowOptions options) => options?.resultCallback?.Invoke(result);
     }
 }
