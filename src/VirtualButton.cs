@@ -101,10 +101,7 @@ public class VirtualButton : UIMonoBehaviour, IPointerDownHandler, IPointerUpHan
         if (App.isMobilePlatform)
         {
             if (mustExit)
-            {
-                data.ResetAxis();
-                data.SetStatus(KeyStatus.None);
-            }
+                data.Reset();
         }
     }
 
