@@ -46,13 +46,13 @@ public class Heli : BaseHeli
 		}
 		if (isLocal)
 		{
-			base.audio.volume = 0.1f;
-			base.audio.spatialBlend = 0f;
+			audio.volume = 0.1f;
+			audio.spatialBlend = 0f;
 		}
 		else
 		{
-			base.audio.volume = 1f;
-			base.audio.spatialBlend = 1f;
+			audio.volume = 1f;
+			audio.spatialBlend = 1f;
 		}
 		StartCoroutine(CheckUIReady());
 	}
@@ -70,10 +70,10 @@ public class Heli : BaseHeli
 			UIMapMini.active.CreatePlayer(this, team.color);
 			CameraController.active.cameraHeight = cameraHeigth;
 			CameraController.active.cameraDistance = cameraDistance;
-			CameraController.active.Follow(base.transform);
+			CameraController.active.Follow(transform);
 			if (Game.gameMode == GameMode.Team)
 			{
-				((Component)((Component)InputManager.GetKeyButton(Key.Map)).transform.Find("compass")).GetComponent<UnityEngine.UI.Graphic>().color = team.color;
+				InputManager.GetKeyButton(Key.Map).transform.Find("compass").GetComponent<UnityEngine.UI.Graphic>().color = team.color;
 			}
 		}
 		if (active != null && active.IsFriend(this))
@@ -97,7 +97,7 @@ public class Heli : BaseHeli
 		{
 			UIMapBig.active.RemovePlayer(this);
 			UIMapMini.active.RemovePlayer(this);
-			UIScreen.active.RemoveObject(base.transform);
+			UIScreen.active.RemoveObject(transform);
 		}
 	}
 
@@ -154,7 +154,7 @@ public class Heli : BaseHeli
 			}
 			if (Game.active.lootCrateActive)
 			{
-				base.photonView.RPC("CmdCreateCrate", RpcTarget.MasterClient);
+				photonView.RPC("CmdCreateCrate", RpcTarget.MasterClient);
 			}
 		}
 		if (!isLocal)
@@ -195,10 +195,10 @@ public class Heli : BaseHeli
 			UIAim.active.Show();
 			isFreeViewing = false;
 			CameraController.active.rotationLocked = false;
-			CameraController.active.Follow(base.transform);
+			CameraController.active.Follow(transform);
 			if (Game.isOnline)
 			{
-				base.photonView.RPC("CmdRespawn", RpcTarget.Others);
+				photonView.RPC("CmdRespawn", RpcTarget.Others);
 			}
 		}
 	}
@@ -257,21 +257,21 @@ public class Heli : BaseHeli
 
 	public override void OnStartReloadWeapon()
 	{
-		UILoading.active.StartLoading(this.weapon.reloadTime, string.Empty, (this.weapon.type == WeaponType.Gun) ? LoadingAction.ReloadGun : LoadingAction.ReloadRocket, LoadingCallback);
+		UILoading.active.StartLoading(weapon.reloadTime, string.Empty, (weapon.type == WeaponType.Gun) ? LoadingAction.ReloadGun : LoadingAction.ReloadRocket, LoadingCallback);
 	}
 
 	public override void OnBulletDamage(Bullet bullet, RaycastHit hit)
 	{
 		Heli heli = bullet.owner as Heli;
-		bool flag = IsFriend(heli);
+		bool isFriend = IsFriend(heli);
 		DamageType damageType = bullet.GetDamageType();
-		float num = bullet.GetDamageRate();
-		num -= (float)durability * num / 100f;
-		if (!flag)
+		float damageRate = bullet.GetDamageRate();
+		damageRate -= durability * damageRate / 100f;
+		if (!isFriend)
 		{
-			base.photonView.RPC("CmdApplyDamage", player, heli.viewId, num, damageType, base.transform.InverseTransformPoint(hit.point), base.transform.InverseTransformPoint(hit.normal));
+			photonView.RPC("CmdApplyDamage", player, heli.viewId, damageRate, damageType, transform.InverseTransformPoint(hit.point), transform.InverseTransformPoint(hit.normal));
 			heli.stats.hits++;
-			UIHit.active.Show(num);
+			UIHit.active.Show(damageRate);
 		}
 	}
 
@@ -303,7 +303,7 @@ public class Heli : BaseHeli
 		engineStarting = true;
 		CreateBurner();
 		SetBurnerSpeed(10f);
-		if (!base.audio.isPlaying)
+		if (!audio.isPlaying)
 		{
 			PlaySound(auMotorStarting);
 		}
@@ -313,7 +313,7 @@ public class Heli : BaseHeli
 	{
 		foreach (Item item in Item.items)
 		{
-			if (!(item != null) || !item.active || !(item.owner == null) || item.isRequested || !(item.Distance(root) < 8f))
+			if (item == null || !item.active || item.owner != null || item.isRequested || item.Distance(root) >= 8f)
 			{
 				continue;
 			}
@@ -331,17 +331,16 @@ public class Heli : BaseHeli
 
 	private void UpdateNetwork()
 	{
-		float num = DistanceToCameraRoot();
-		controller.enabled = num < 50f;
+		float distance = DistanceToCameraRoot();
+		controller.enabled = distance < 50f;
 		if (!engineStarting && active != null && active.engineStarting)
 		{
 			engineStarting = true;
 			PlaySound(auMotorRunning, loop: true);
 		}
-		if (engineStarting && num < 500f)
+		if (engineStarting && distance < 500f)
 		{
-			Rotor[] array = rotors;
-			foreach (Rotor rotor in array)
+			foreach (Rotor rotor in rotors)
 			{
 				rotor.Turn();
 			}
@@ -359,7 +358,7 @@ public class Heli : BaseHeli
 		if (healthValue <= 0f)
 		{
 			Dead();
-			base.photonView.RPC("CmdWriteZoneDead", RpcTarget.All);
+			photonView.RPC("CmdWriteZoneDead", RpcTarget.All);
 		}
 	}
 
@@ -412,8 +411,7 @@ public class Heli : BaseHeli
 			if (engineStarting)
 			{
 				DetectGrounded();
-				Rotor[] array = rotors;
-				foreach (Rotor rotor in array)
+				foreach (Rotor rotor in rotors)
 				{
 					rotor.Turn();
 				}
@@ -421,8 +419,8 @@ public class Heli : BaseHeli
 			if (!cameraReady && engineReady)
 			{
 				CameraController.active.rotationLocked = true;
-				CameraController.active.LookAt(base.transform.forward, 5f);
-				if (Vector3.Angle(base.transform.forward, CameraController.active.transform.forward) < 5f)
+				CameraController.active.LookAt(transform.forward, 5f);
+				if (Vector3.Angle(transform.forward, CameraController.active.transform.forward) < 5f)
 				{
 					cameraReady = true;
 					CameraController.active.rotationLocked = false;
@@ -433,7 +431,7 @@ public class Heli : BaseHeli
 			{
 				DoEvents();
 				Move();
-				MapArea.active.ClampPosition(base.transform);
+				MapArea.active.ClampPosition(transform);
 			}
 		}
 	}
@@ -442,27 +440,27 @@ public class Heli : BaseHeli
 	{
 		if (_timeCollision.IsFull(0.25f))
 		{
-			RaycastHit hitInfo = default(RaycastHit);
-			Vector3 vector = base.position + Vector3.up;
-			Vector3 vector2 = vector + Vector3.down * 10f;
-			_grounded = Physics.Linecast(vector, vector2, out hitInfo, 2560);
+			RaycastHit hitInfo;
+			Vector3 start = position + Vector3.up;
+			Vector3 end = start + Vector3.down * 10f;
+			_grounded = Physics.Linecast(start, end, out hitInfo, 2560);
 			if (_grounded)
 			{
 				_groundHit = hitInfo;
 				_groundHit.distance -= 1f;
 			}
 		}
-		if (_grounded && _groundHit.distance < 7f && (rotors[0].sc.speed > rotors[0].sc.maxSpeed * 0.3f))
+		if (_grounded && _groundHit.distance < 7f && rotors[0].sc.speed > rotors[0].sc.maxSpeed * 0.3f)
 		{
-			Vector3 position = base.position;
-			position.y = _groundHit.point.y;
+			Vector3 dustPosition = position;
+			dustPosition.y = _groundHit.point.y;
 			if (_dust == null)
 			{
-				_dust = CreateDust(position);
+				_dust = CreateDust(dustPosition);
 			}
 			else
 			{
-				_dust.transform.position = position;
+				_dust.transform.position = dustPosition;
 			}
 		}
 		else if (_dust != null)
@@ -498,19 +496,19 @@ public class Heli : BaseHeli
 		DisableCollider(0.1f);
 		Ray ray = UIAim.active.GetRay();
 		float recoil = 0f;
-		float num = ((weapon.type != WeaponType.Gun) ? 1.5f : 0.4f);
+		float spread = (weapon.type == WeaponType.Gun) ? 0.4f : 1.5f;
 		Physics.Raycast(ray, out var hitInfo, 1500f, 19456);
-		Vector3 vector = ((!(hitInfo.collider != null)) ? ray.GetPoint(1500f) : hitInfo.point);
-		Vector3 mPoint = vector - base.transform.right * num;
-		Vector3 vector2 = vector + base.transform.right * num;
+		Vector3 target = (hitInfo.collider != null) ? hitInfo.point : ray.GetPoint(1500f);
+		Vector3 leftTarget = target - transform.right * spread;
+		Vector3 rightTarget = target + transform.right * spread;
 		if (weapon.firingMode == FiringMode.Single || weapon.magazineAmmoCount < 2)
 		{
-			weapon.FireSingle(vector);
+			weapon.FireSingle(target);
 			recoil = weapon.recoilRate;
 		}
 		else if (weapon.firingMode == FiringMode.Multi)
 		{
-			weapon.FireMulti(mPoint, vector2);
+			weapon.FireMulti(leftTarget, rightTarget);
 			recoil = weapon.recoilRate * 2f;
 		}
 		UIWeapons.active.UpdateUI();
@@ -532,7 +530,7 @@ public class Heli : BaseHeli
 	private void ZoomActive(bool value)
 	{
 		zoomActive = value;
-		CameraController.active.cameraFOV = ((!value) ? 50 : 40);
+		CameraController.active.cameraFOV = value ? 40 : 50;
 		CameraController.active.rotationMode = value ? RotationMode.Zoom : RotationMode.Normal;
 		InputManager.GetKeyButton(Key.Zoom).SetIcon(value ? 1 : 0);
 	}
@@ -622,7 +620,7 @@ public class Heli : BaseHeli
 			if (InputManager.GetKeyUp(Key.FreeViewing) || CameraController.active.rotationLocked)
 			{
 				CameraController.active.rotationLocked = true;
-				CameraController.active.rotationMode = ((!zoomActive) ? RotationMode.Normal : RotationMode.Zoom);
+				CameraController.active.rotationMode = zoomActive ? RotationMode.Zoom : RotationMode.Normal;
 				Transform transform = CameraController.active.transform;
 				transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(_lastCameraDirection), Time.smoothDeltaTime * 10f);
 				if (Vector3.Angle(_lastCameraDirection, transform.forward) < 2.5f)
@@ -651,30 +649,30 @@ public class Heli : BaseHeli
 
 	private Vector2 GetMoveDirection2D(float minForwardAngle)
 	{
-		Vector3 vector = moveDirectionXZ;
-		if (vector == Vector3.zero)
+		Vector3 moveDirection = moveDirectionXZ;
+		if (moveDirection == Vector3.zero)
 		{
 			return Vector2.zero;
 		}
-		float num = Vector3.SignedAngle(bodyDirectionXZ, vector, Vector3.up);
-		if (Mathf.Abs(num) < minForwardAngle)
+		float angle = Vector3.SignedAngle(bodyDirectionXZ, moveDirection, Vector3.up);
+		if (Mathf.Abs(angle) < minForwardAngle)
 		{
 			return Vector2.up;
 		}
-		num *= Mathf.Deg2Rad;
-		return new Vector2(Mathf.Sin(num), Mathf.Cos(num));
+		angle *= Mathf.Deg2Rad;
+		return new Vector2(Mathf.Sin(angle), Mathf.Cos(angle));
 	}
 
 	private void Move()
 	{
 		Vector3 inputDirection = GetInputDirection();
 		float directionAngle = InputManager.GetDirectionAngle();
-		Vector3 lookDirection = ((!isFreeViewing) ? CameraController.active.GetDirection() : _lastCameraDirection);
-		float num = (isAutoMoving ? 1f : InputManager.GetKeyAxis(Key.Speed));
-		bool flag = _grounded && _groundHit.distance < 2.25f;
-		if (directionAngle > 60f && num > 0.75f)
+		Vector3 lookDirection = isFreeViewing ? _lastCameraDirection : CameraController.active.GetDirection();
+		float acceleration = isAutoMoving ? 1f : InputManager.GetKeyAxis(Key.Speed);
+		bool nearGround = _grounded && _groundHit.distance < 2.25f;
+		if (directionAngle > 60f && acceleration > 0.75f)
 		{
-			num = 0.75f;
+			acceleration = 0.75f;
 		}
 		if (inputDirection == Vector3.zero)
 		{
@@ -684,14 +682,14 @@ public class Heli : BaseHeli
 		else
 		{
 			_isMoving = true;
-			sch.Acceleration(num);
+			sch.Acceleration(acceleration);
 			sch.direction = inputDirection;
 		}
-		Vector3 vector = controller.velocity;
-		Vector3 vector2 = sch.velocity + scv.velocity;
-		if ((sch.isMoving || scv.isMoving) && vector != Vector3.zero && Vector3.Angle(vector.normalized, vector2.normalized) > 60f)
+		Vector3 velocity = controller.velocity;
+		Vector3 newVelocity = sch.velocity + scv.velocity;
+		if ((sch.isMoving || scv.isMoving) && velocity != Vector3.zero && Vector3.Angle(velocity.normalized, newVelocity.normalized) > 60f)
 		{
-			vector2 = vector2.normalized * inactionStartSpeed;
+			newVelocity = newVelocity.normalized * inactionStartSpeed;
 			if (sch.isMoving)
 			{
 				sch.speed = inactionStartSpeed;
@@ -701,33 +699,31 @@ public class Heli : BaseHeli
 				scv.speed = inactionStartSpeed;
 			}
 		}
-		controller.Move(vector2 * Time.smoothDeltaTime);
-		TurnBody(lookDirection, turnSpeed, flag);
-		Vector3 vector3 = bodyDirection;
-		float num2 = speedByController;
-		float num3 = Vector3.SignedAngle(bodyDirectionXZ, VectorXZ.Normalized(lookDirection), Vector3.up);
-		if (num2 > 0f && directionAngle > 15f)
+		controller.Move(newVelocity * Time.smoothDeltaTime);
+		TurnBody(lookDirection, turnSpeed, nearGround);
+		float moveSpeed = speedByController;
+		float turnAngle = Vector3.SignedAngle(bodyDirectionXZ, VectorXZ.Normalized(lookDirection), Vector3.up);
+		if (moveSpeed > 0f && directionAngle > 15f)
 		{
-			num3 = 0f;
+			turnAngle = 0f;
 		}
-		Vector2 vector4 = (_isMoving ? GetMoveDirection2D(15f) : Vector2.zero);
-		animator.SetFloat("X", vector4.x, 0.1f, Time.smoothDeltaTime);
-		animator.SetFloat("Y", vector4.y, 0.1f, Time.smoothDeltaTime);
-		animator.SetFloat("Vel", num2, 0.1f, Time.smoothDeltaTime);
-		animator.SetFloat("Dir", num3, 0.1f, Time.smoothDeltaTime);
-		animator.SetFloat("DirA", Mathf.Abs(num3), 0.1f, Time.smoothDeltaTime);
+		Vector2 moveDirection2D = _isMoving ? GetMoveDirection2D(15f) : Vector2.zero;
+		animator.SetFloat("X", moveDirection2D.x, 0.1f, Time.smoothDeltaTime);
+		animator.SetFloat("Y", moveDirection2D.y, 0.1f, Time.smoothDeltaTime);
+		animator.SetFloat("Vel", moveSpeed, 0.1f, Time.smoothDeltaTime);
+		animator.SetFloat("Dir", turnAngle, 0.1f, Time.smoothDeltaTime);
+		animator.SetFloat("DirA", Mathf.Abs(turnAngle), 0.1f, Time.smoothDeltaTime);
 		if (wingTrailCreated)
 		{
-			if (directionAngle > 30f || !_isMoving || num2 < sch.maxSpeed * 0.5f || Vector3.Angle(vector3, lookDirection) < 5f)
+			if (directionAngle > 30f || !_isMoving || moveSpeed < sch.maxSpeed * 0.5f || Vector3.Angle(bodyDirection, lookDirection) < 5f)
 			{
 				DestroyWingTrails();
 				return;
 			}
-			Vector3 vector5 = -vector3;
-			_wingTrail1.transform.forward = vector5;
-			_wingTrail2.transform.forward = vector5;
+			_wingTrail1.transform.forward = -bodyDirection;
+			_wingTrail2.transform.forward = -bodyDirection;
 		}
-		else if (directionAngle < 30f && num2 > sch.maxSpeed * 0.5f && Vector3.Angle(vector3, lookDirection) > 15f)
+		else if (directionAngle < 30f && moveSpeed > sch.maxSpeed * 0.5f && Vector3.Angle(bodyDirection, lookDirection) > 15f)
 		{
 			CreateWingTrails();
 		}
@@ -740,19 +736,19 @@ public class Heli : BaseHeli
 		{
 			return;
 		}
-		CreateDamageEffect(damageType, base.transform.TransformPoint(localHitPoint), base.transform.TransformPoint(localHitNormal));
-		float num = 0f;
+		CreateDamageEffect(damageType, transform.TransformPoint(localHitPoint), transform.TransformPoint(localHitNormal));
+		float armorDamage = 0f;
 		if (armorValue > 0f)
 		{
-			num = Armor.GetShieldRate(damageType) * damageRate / 100f;
-			armorValue -= num;
+			armorDamage = Armor.GetShieldRate(damageType) * damageRate / 100f;
+			armorValue -= armorDamage;
 		}
-		healthValue -= damageRate - num;
+		healthValue -= damageRate - armorDamage;
 		if (isLocal)
 		{
 			UIDamage.active.ShowBulletDamage();
 			UIHealth.active.ApplyNewPercent(healthPercent);
-			if (num > 0f)
+			if (armorDamage > 0f)
 			{
 				UIArmor.active.ApplyNewPercent(armorPercent);
 			}
@@ -764,7 +760,7 @@ public class Heli : BaseHeli
 		if (healthValue <= 0f)
 		{
 			Dead();
-			base.photonView.RPC("CmdWriteKill", RpcTarget.All, damageOwnerId, damageType);
+			photonView.RPC("CmdWriteKill", RpcTarget.All, damageOwnerId, damageType);
 		}
 	}
 
