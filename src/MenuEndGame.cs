@@ -51,7 +51,7 @@ public class MenuEndGame : UIMonoBehaviour
         
         GameStatsData data = UserStats.active.GetGame(Game.gameMode);
 
-        if (BoardGoogle.isConnected && data.matches.Length >= 10)
+        if (BoardGoogle.isConnected && data.matches.Length >= GameStatsData.rankedMatches)
             BoardGoogle.PostScore(Game.gameMode, data.GetRankedAvgPoints(), null);
     }
     public void ShowStats()

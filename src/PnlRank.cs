@@ -40,22 +40,22 @@ public class PnlRank : UIMonoBehaviour
             gs = new GameStatsData(MenuStats.active.gameMode);
         }
 
-        if (10 > gs.matches.Length)
+        if (GameStatsData.rankedMatches > gs.matches.Length)
         {
-            RankInfo ri1 = GetRankInfo(0);
-            rankIcon.sprite = ri1.icon;
-            rankName.text = ri1.name.ToUpper();
-            rankStatus.text = gs.matches.Length + " / " + 10;
-            rankBar.percent = 100f * gs.matches.Length / 10f;
+            RankInfo rank = GetRankInfo(0);
+            rankIcon.sprite = rank.icon;
+            rankName.text = rank.name.ToUpper();
+            rankStatus.text = gs.matches.Length + " / " + GameStatsData.rankedMatches;
+            rankBar.percent = 100f * gs.matches.Length / GameStatsData.rankedMatches;
         }
         else
         {
             int points = gs.GetRankedAvgPoints();
-            RankInfo ri2 = GetRankInfo(points);
-            rankIcon.sprite = ri2.icon;
-            rankName.text = ri2.name.ToUpper();
-            rankStatus.text = Utils.IntToMoney(points) + " / " + Utils.IntToMoney(ri2.maxPoints);
-            rankBar.percent = (100f * points) / ri2.maxPoints;
+            RankInfo rank = GetRankInfo(points);
+            rankIcon.sprite = rank.icon;
+            rankName.text = rank.name.ToUpper();
+            rankStatus.text = Utils.IntToMoney(points) + " / " + Utils.IntToMoney(rank.maxPoints);
+            rankBar.percent = (100f * points) / rank.maxPoints;
         }
     }
 
