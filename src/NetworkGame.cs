@@ -95,7 +95,7 @@ public class NetworkGame : MonoBehaviour, IConnectionCallbacks, IInRoomCallbacks
 
     public Team rivalTeam {
         get {
-            return (object)team1 == (object)myTeam ? team2 : team1;
+            return team1 == myTeam ? team2 : team1;
         }
     }
 

@@ -282,8 +282,8 @@ public class UIMapController : UIMonoBehaviour {
 
     private void DrawMarkerLine() {
 
-        var position1 = (Vector2)WorldToMapPosition(localPlayer.heli.position);
-        var position2 = (Vector2)marker.rectTransform.anchoredPosition;
+        var position1 = WorldToMapPosition(localPlayer.heli.position);
+        var position2 = marker.rectTransform.anchoredPosition;
 
         position1 = Geom.MovePoint(position1, position2, localPlayer.icon.rectTransform.sizeDelta.x * 0.5f);
         position2 = Geom.MovePoint(position2, position1, marker.rectTransform.sizeDelta.x * 0.5f);
