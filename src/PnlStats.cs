@@ -31,17 +31,17 @@ public class PnlStats : UIMonoBehaviour
         rankStatsRow["winRate"] = gs.GetRankedWinRate().ToString("f2");
         rankStatsRow["killRatio"] = gs.GetRankedKillRatio().ToString("f2");
 
-        var assignStatsRow = new Dictionary<string, object>();
-        assignStatsRow["title"] = "Season";
-        assignStatsRow["matches"] = gs.matchCount;
-        assignStatsRow["wins"] = gs.winCount;
-        assignStatsRow["kills"] = gs.killCount;
-        assignStatsRow["winRate"] = gs.GetTotalWinRate().ToString("f2");
-        assignStatsRow["killRatio"] = gs.GetTotalKillRatio().ToString("f2");
+        var seasonStatsRow = new Dictionary<string, object>();
+        seasonStatsRow["title"] = "Season";
+        seasonStatsRow["matches"] = gs.matchCount;
+        seasonStatsRow["wins"] = gs.winCount;
+        seasonStatsRow["kills"] = gs.killCount;
+        seasonStatsRow["winRate"] = gs.GetTotalWinRate().ToString("f2");
+        seasonStatsRow["killRatio"] = gs.GetTotalKillRatio().ToString("f2");
 
         grid.ClearRows();
         grid.AddRow(rankStatsRow);
-        grid.AddRow(assignStatsRow);
+        grid.AddRow(seasonStatsRow);
     }
 
     void UpdateTitle()

@@ -53,16 +53,16 @@ public class PolygonControl : MonoBehaviour
             return;
 
         Vector3 position = Vector3.zero;
-        List<Vector3> polfloors = new List<Vector3>();
+        List<Vector3> positions = new List<Vector3>();
         foreach (PointControl point in points)
         {
             position += point.transform.position;
-            polfloors.Add(point.transform.position);
+            positions.Add(point.transform.position);
         }
 
         transform.position = position / points.Length;
         for (int i = 0; i < points.Length; i++)
-            points[i].transform.position = polfloors[i];
+            points[i].transform.position = positions[i];
     }
 
     public void UpdateChildPositions(bool updatePosition)

@@ -37,12 +37,12 @@ public class UIKillBoard : UIMonoBehaviour {
 
     }
 
-    private UIKillMessage CreateControl(string text1, string text2, Sprite icon) {
+    private UIKillMessage CreateControl(string killerName, string dyingName, Sprite icon) {
 
         var control = Instantiate(prefabMessage, transform).GetComponent<UIKillMessage>();
 
-        control.killed.text = text1;
-        control.dying.text = text2;
+        control.killed.text = killerName;
+        control.dying.text = dyingName;
         control.action.sprite = icon;
 
         if (controls.Count >= maxMessageCount)
@@ -57,15 +57,12 @@ public class UIKillBoard : UIMonoBehaviour {
 
     }
 
-    public void CreateKillMessage(int killedId, int dyingId, DamageType damageType) {
+    public void CreateKillMessage(int killerId, int dyingId, DamageType damageType) {
 
-        var player1 = Character.FindByViewId(killedId);
-        var player2 = Character.FindByViewId(dyingId);
+        var killer = Character.FindByViewId(killerId);
+        var dying = Character.FindByViewId(dyingId);
 
-        var name1 = player1.playerName;
-        var name2 = player2.playerName;
-
-        CreateControl(name1, name2, GetIcon(damageType));
+        CreateControl(killer.playerName, dying.playerName, GetIcon(damageType));
 
     }
 
