@@ -10,7 +10,7 @@ using Xunit;
 public class JobTests : GameTest
 {
     [Fact]
-    public void Job01_CreateProfileOnFirstStart()
+    public void CreateProfileOnFirstStart()
     {
         SceneManager.LoadScene(0);
         Assert.True(Root("MenuInit").GetComponent<MenuInit>().visibility);
@@ -32,7 +32,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job02_StartAgainWithSavedProfile()
+    public void StartAgainWithSavedProfile()
     {
         Profile();
         Settings.Reset();
@@ -52,7 +52,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job03_HangarShowsOwnedHelies()
+    public void HangarShowsOwnedHelies()
     {
         Profile(false, 10000, "falcon");
         UserInventory.active.activeHeliId = "falcon";
@@ -77,7 +77,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job04_SkinsChangeTheHeliAndItsRecord()
+    public void SkinsChangeTheHeliAndItsRecord()
     {
         Lobby();
         Do("call PnlHeli Click_NextSkin");
@@ -93,7 +93,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job05_ShopBuysAHeli()
+    public void ShopBuysAHeli()
     {
         Lobby();
         Do("call PnlTop Click_Shop");
@@ -114,7 +114,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job06_RepairByVideo()
+    public void RepairByVideo()
     {
         Profile(false, 10000, "scout");
         Lobby();
@@ -141,7 +141,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job07_StatsShowRankAndRows()
+    public void StatsShowRankAndRows()
     {
         Profile();
         for (int i = 0; i < 10; i++)
@@ -167,7 +167,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job08_SettingsShowApplyReset()
+    public void SettingsShowApplyReset()
     {
         Profile();
         Settings.Reset();
@@ -196,7 +196,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job09_StartTrainingThenARoom()
+    public void StartTrainingThenARoom()
     {
         Profile(true);
         Lobby();
@@ -219,7 +219,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job10_FlightFollowsKeys()
+    public void FlightFollowsKeys()
     {
         Match(GameMode.Training);
         Assert.Equal(SpawnPoint.Find(1).transform.position, Local.position);
@@ -257,7 +257,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job11_ItemsArePickedUp()
+    public void ItemsArePickedUp()
     {
         Match(GameMode.Training);
         Assert.Equal(new[] { WeaponType.MachineGun, WeaponType.RocketLauncher }, Local.inventory.weapons.ConvertAll(w => w.type).OrderBy(t => t));
@@ -278,7 +278,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job12_WeaponsFireAndReload()
+    public void WeaponsFireAndReload()
     {
         Match(GameMode.Training);
         Press("Weapon1");
@@ -322,7 +322,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job13_HitsKillsAndRespawn()
+    public void HitsKillsAndRespawn()
     {
         Match(GameMode.Team, true, "Rival", "Mate");
         Heli rival = Get<Heli>("Rival");
@@ -350,7 +350,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job14_SoloMatchFromWaitingToReward()
+    public void SoloMatchFromWaitingToReward()
     {
         Profile();
         Match(GameMode.Solo, false);
@@ -381,7 +381,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job15_PlayZoneShrinksAndHurts()
+    public void PlayZoneShrinksAndHurts()
     {
         Match(GameMode.Training);
         NetworkZone z = NetworkZone.active;
@@ -408,7 +408,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job16_MapsMarkersAndTeammates()
+    public void MapsMarkersAndTeammates()
     {
         Match(GameMode.Team, true, "Rival", "Mate");
         Heli rival = Get<Heli>("Rival");
@@ -434,7 +434,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job17_MatchMenuExit()
+    public void MatchMenuExit()
     {
         Match(GameMode.Solo, false);
         Wait(0.1f);
@@ -451,7 +451,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job18_TouchControls()
+    public void TouchControls()
     {
         Scenes.mobile = true;
         Match(GameMode.Training);
@@ -474,7 +474,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job19_HelperObjects()
+    public void HelperObjects()
     {
         Match(GameMode.Training, false);
         Wait(0.1f);
@@ -489,7 +489,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job20_PolygonZone()
+    public void PolygonZone()
     {
         Match(GameMode.Training, false);
         Wait(0.1f);
