@@ -701,6 +701,7 @@ public class Heli : BaseHeli
 		}
 		controller.Move(newVelocity * Time.smoothDeltaTime);
 		TurnBody(lookDirection, turnSpeed, nearGround);
+		Vector3 bodyForward = bodyDirection;
 		float moveSpeed = speedByController;
 		float turnAngle = Vector3.SignedAngle(bodyDirectionXZ, VectorXZ.Normalized(lookDirection), Vector3.up);
 		if (moveSpeed > 0f && directionAngle > 15f)
@@ -715,15 +716,15 @@ public class Heli : BaseHeli
 		animator.SetFloat("DirA", Mathf.Abs(turnAngle), 0.1f, Time.smoothDeltaTime);
 		if (wingTrailCreated)
 		{
-			if (directionAngle > 30f || !_isMoving || moveSpeed < sch.maxSpeed * 0.5f || Vector3.Angle(bodyDirection, lookDirection) < 5f)
+			if (directionAngle > 30f || !_isMoving || moveSpeed < sch.maxSpeed * 0.5f || Vector3.Angle(bodyForward, lookDirection) < 5f)
 			{
 				DestroyWingTrails();
 				return;
 			}
-			_wingTrail1.transform.forward = -bodyDirection;
-			_wingTrail2.transform.forward = -bodyDirection;
+			_wingTrail1.transform.forward = -bodyForward;
+			_wingTrail2.transform.forward = -bodyForward;
 		}
-		else if (directionAngle < 30f && moveSpeed > sch.maxSpeed * 0.5f && Vector3.Angle(bodyDirection, lookDirection) > 15f)
+		else if (directionAngle < 30f && moveSpeed > sch.maxSpeed * 0.5f && Vector3.Angle(bodyForward, lookDirection) > 15f)
 		{
 			CreateWingTrails();
 		}
