@@ -621,9 +621,9 @@ public class Heli : BaseHeli
 			{
 				CameraController.active.rotationLocked = true;
 				CameraController.active.rotationMode = zoomActive ? RotationMode.Zoom : RotationMode.Normal;
-				Transform transform = CameraController.active.transform;
-				transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(_lastCameraDirection), Time.smoothDeltaTime * 10f);
-				if (Vector3.Angle(_lastCameraDirection, transform.forward) < 2.5f)
+				Transform cameraTransform = CameraController.active.transform;
+				cameraTransform.rotation = Quaternion.Lerp(cameraTransform.rotation, Quaternion.LookRotation(_lastCameraDirection), Time.smoothDeltaTime * 10f);
+				if (Vector3.Angle(_lastCameraDirection, cameraTransform.forward) < 2.5f)
 				{
 					isFreeViewing = false;
 					UIAim.active.Show();
